@@ -15,7 +15,7 @@ namespace langConvert
         /// the file order.
         /// </summary>
         public static readonly UInt64 fileHeader = 0x4957666675313030; // File header, first 8 bytes of a language file (49 57 66 66 75 31 30 30, IWffu100)
-        public static readonly string outputPath = System.IO.Directory.GetCurrentDirectory() + "\\output"; // Path where the converted files will be created.
+        public static readonly string outputPath = Path.Combine(System.IO.Directory.GetCurrentDirectory(), "output"); // Path where the converted files will be created.
 
         static void Main(string[] file)
         {
@@ -118,7 +118,7 @@ namespace langConvert
             // Changes the shared buffer in place, so later calls start from the last flag written.
             Array.Copy(languageValue, 0, fileBuffer, 23, 2); // Copy those bytes into place
             // The output keeps the input file name, replacing any earlier output of that name.
-            File.WriteAllBytes(Program.outputPath + "\\" + outputName, fileBuffer); // And write all bytes into a new file
+            File.WriteAllBytes(Path.Combine(Program.outputPath, outputName), fileBuffer); // And write all bytes into a new file
 
             Console.WriteLine("Successfully created : " + outputName);
         }
