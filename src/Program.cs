@@ -69,6 +69,15 @@ namespace langConvert
                 {
                     Program.fileBuffer = File.ReadAllBytes(filePath); // Open the file
                 }
+
+                if (byteToUInt64(fileBuffer, 0) != fileHeader) // Check file type, if not correct return false
+                {
+                    return false;
+                }
+
+                // The flag is the big endian pair at offsets 23 and 24; a value that is not a single
+                // declared flag gives a null name.
+                currentLanguage = Enum.GetName(typeof(lang.languageFlags), byteToShort(fileBuffer, 23)); // Read and convert Language Flag from file
             }
             catch (Exception e)
             {
@@ -76,15 +85,6 @@ namespace langConvert
                 return false;
             }
 
-            // A file shorter than 8 bytes makes the copy throw here, outside the try block.
-            if (byteToUInt64(fileBuffer, 0) != fileHeader) // Check file type, if not correct return false
-            {
-                return false;
-            }
-
-            // The flag is the big endian pair at offsets 23 and 24; a value that is not a single
-            // declared flag gives a null name.
-            currentLanguage = Enum.GetName(typeof(lang.languageFlags), byteToShort(fileBuffer, 23)); // Read and convert Language Flag from file
             return true; // File is open and is valid
         }
 
