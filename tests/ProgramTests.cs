@@ -11,31 +11,22 @@ namespace langConvert.Tests
     public class ProgramTests
     {
         /// <summary>
-        /// A language file: the IWffu100 header, filler, the big endian flag at 23-24 and a tail.
+        /// A language file: the IWffu100 header, filler, GERMAN (00 04) at 23-24 and a tail.
         /// </summary>
-        static byte[] LanguageFile(byte high, byte low)
-        {
-            var bytes = Encoding.ASCII.GetBytes("IWffu100").Concat(Enumerable.Range(8, 15).Select(i => (byte)i)).ToList();
-            bytes.AddRange(new byte[] { high, low, 0xAA, 0xBB, 0xCC });
-            return bytes.ToArray();
-        }
-
-        static string NewFolder()
-        {
-            var dir = Path.Combine(Path.GetTempPath(), Path.GetRandomFileName());
-            Directory.CreateDirectory(dir);
-            return dir;
-        }
+        static byte[] GermanFile() =>
+            Encoding.ASCII.GetBytes("IWffu100").Concat(Enumerable.Range(8, 15).Select(i => (byte)i)).Concat(new byte[] { 0x00, 0x04, 0xAA, 0xBB, 0xCC }).ToArray();
 
         /// <summary>
-        /// Starts the built program in dir on name, types input, and reads its output until
-        /// the count-th line holding until, then ends it (it keeps asking until closed).
+        /// Starts the built program in a new folder on a copy of file named german.lng, types
+        /// input, and reads its output until the count-th line holding until, then ends it (it
+        /// keeps asking until closed).
         /// </summary>
-        static string Run(string dir, string name, string input, string until, int count = 1)
+        static string Run(byte[] file, string input, string until, out string dir, int count = 1)
         {
-            var start = new ProcessStartInfo("dotnet") { WorkingDirectory = dir, RedirectStandardInput = true, RedirectStandardOutput = true };
-            start.ArgumentList.Add(typeof(Program).Assembly.Location);
-            start.ArgumentList.Add(name);
+            dir = Path.Combine(Path.GetTempPath(), Path.GetRandomFileName());
+            Directory.CreateDirectory(dir);
+            File.WriteAllBytes(Path.Combine(dir, "german.lng"), file);
+            var start = new ProcessStartInfo("dotnet", new[] { typeof(Program).Assembly.Location, "german.lng" }) { WorkingDirectory = dir, RedirectStandardInput = true, RedirectStandardOutput = true };
             using var process = Process.Start(start);
             using var timeout = new CancellationTokenSource(TimeSpan.FromSeconds(60));
             using var kill = timeout.Token.Register(() => process.Kill());
@@ -52,22 +43,12 @@ namespace langConvert.Tests
             return output.ToString();
         }
 
-        static string RunOn(byte[] file, string input, string until, int count, out byte[] written)
-        {
-            var dir = NewFolder();
-            File.WriteAllBytes(Path.Combine(dir, "german.lng"), file);
-            var output = Run(dir, "german.lng", input, until, count);
-            written = File.ReadAllBytes(Path.Combine(dir, "output", "german.lng"));
-            return output;
-        }
+        static byte[] Written(string dir) => File.ReadAllBytes(Path.Combine(dir, "output", "german.lng"));
 
         [Fact]
         public void OpenShowsNameCurrentLanguageAndMenu()
         {
-            var dir = NewFolder();
-            File.WriteAllBytes(Path.Combine(dir, "german.lng"), LanguageFile(0x00, 0x04));
-
-            var output = Run(dir, "german.lng", "", "14 > CZECH");
+            var output = Run(GermanFile(), "", "14 > CZECH", out _);
 
             Assert.Contains("File : german.lng\n", output);
             Assert.Contains("Current Language : GERMAN\n", output);
@@ -77,55 +58,53 @@ namespace langConvert.Tests
         [Fact]
         public void RefusesWhatIsNotALanguageFile()
         {
-            var dir = NewFolder();
-            var wrongHeader = LanguageFile(0x00, 0x04);
+            var wrongHeader = GermanFile();
             wrongHeader[0] = (byte)'X';
-            File.WriteAllBytes(Path.Combine(dir, "wrong.lng"), wrongHeader);
-            File.WriteAllBytes(Path.Combine(dir, "empty.lng"), new byte[0]);
-            File.WriteAllBytes(Path.Combine(dir, "short.lng"), LanguageFile(0x00, 0x04).Take(13).ToArray());
 
-            foreach (var name in new[] { "wrong.lng", "missing.lng", "empty.lng", "short.lng" })
-            {
-                Assert.False(Program.readFile(Path.Combine(dir, name)), name);
-            }
-            Assert.Contains("There was an error reading the File.", Run(dir, "wrong.lng", "", "There was an error"));
+            Assert.Contains("There was an error reading the File.", Run(wrongHeader, "", "There was an error", out var dir));
+            Assert.False(Program.readFile(Path.Combine(dir, "german.lng")), "wrong header");
+            Assert.False(Program.readFile(Path.Combine(dir, "missing.lng")), "missing file");
+            File.WriteAllBytes(Path.Combine(dir, "german.lng"), new byte[0]);
+            Assert.False(Program.readFile(Path.Combine(dir, "german.lng")), "empty file");
+            File.WriteAllBytes(Path.Combine(dir, "german.lng"), GermanFile().Take(13).ToArray());
+            Assert.False(Program.readFile(Path.Combine(dir, "german.lng")), "header and 5 bytes");
         }
 
         [Fact]
         public void ConvertsToOneLanguage()
         {
-            var input = LanguageFile(0x00, 0x04);
+            var input = GermanFile();
 
-            var output = RunOn(input, "1\n", "Successfully created", 1, out var written);
+            var output = Run(input, "1\n", "Successfully created", out var dir);
 
             Assert.Contains("Successfully created : german.lng", output);
             input[23] = 0x00;
             input[24] = 0x02; // FRENCH
-            Assert.Equal(input, written);
+            Assert.Equal(input, Written(dir));
         }
 
         [Fact]
         public void AllWritesEveryLanguageAndLeavesTheLast()
         {
-            var input = LanguageFile(0x00, 0x04);
+            var input = GermanFile();
 
-            var output = RunOn(input, "-1\n", "Successfully created : german.lng", 15, out var written);
+            var output = Run(input, "-1\n", "Successfully created : german.lng", out var dir, 15);
 
             Assert.Equal(15, output.Split('\n').Count(l => l == "Successfully created : german.lng"));
             input[23] = 0x40;
             input[24] = 0x00; // CZECH
-            Assert.Equal(input, written);
+            Assert.Equal(input, Written(dir));
         }
 
         [Fact]
         public void BadMenuInputAsksAgain()
         {
-            var input = LanguageFile(0x00, 0x04);
+            var input = GermanFile();
 
-            var output = RunOn(input, "word\n\n15\n3\n", "Successfully created", 1, out var written);
+            var output = Run(input, "word\n\n15\n3\n", "Successfully created", out var dir);
 
             Assert.Equal(3, output.Split('\n').Count(l => l == "Input not valid, try again!"));
-            Assert.Equal(0x08, written[24]); // ITALIAN
+            Assert.Equal(0x08, Written(dir)[24]); // ITALIAN
         }
     }
 }
