@@ -95,18 +95,17 @@ namespace langConvert
                 Directory.CreateDirectory(Program.outputPath);
             }
 
-            // Each pass overwrites the same two buffer bytes and the same output name, so only the
-            // last language's copy remains on disk.
+            // Each pass names its copy after its language, so every language's copy remains on disk.
             if (userInput == -1) // If user selected All, create circle through new recursive function calls with each language
             {
                 for (int i = 0; i < Program.languageList.Length; i++)
                 {
-                    createFile(i, fileName); // RECURSIVE!
+                    createFile(i, languageList[i] + "_" + fileName); // RECURSIVE!
                 }
                 return; // Close this call to the function
             }
 
-            string outputName = fileName; // Same filename as the input
+            string outputName = fileName; // Same filename as the input (with a language prefix under All)
             // Parsing the name back gives the flag value, e.g. GERMAN is 4, bytes 04 00 on a
             // little endian machine.
             var languageValue = BitConverter.GetBytes((UInt16)Enum.Parse(typeof(lang.languageFlags), languageList[userInput])); // Get bytes from enum value

@@ -43,7 +43,7 @@ namespace langConvert.Tests
             return output.ToString();
         }
 
-        static byte[] Written(string dir) => File.ReadAllBytes(Path.Combine(dir, "output", "german.lng"));
+        static byte[] Written(string dir, string name = "german.lng") => File.ReadAllBytes(Path.Combine(dir, "output", name));
 
         [Fact]
         public void OpenShowsNameCurrentLanguageAndMenu()
@@ -84,16 +84,20 @@ namespace langConvert.Tests
         }
 
         [Fact]
-        public void AllWritesEveryLanguageAndLeavesTheLast()
+        public void AllWritesEveryLanguageToItsOwnFile()
         {
             var input = GermanFile();
 
-            var output = Run(input, "-1\n", "Successfully created : german.lng", out var dir, 15);
+            var output = Run(input, "-1\n", "Successfully created : ", out var dir, 15);
 
-            Assert.Equal(15, output.Split('\n').Count(l => l == "Successfully created : german.lng"));
-            input[23] = 0x40;
-            input[24] = 0x00; // CZECH
-            Assert.Equal(input, Written(dir));
+            var languages = new[] { "ENGLISH", "FRENCH", "GERMAN", "ITALIAN", "SPANISH", "BRITISH", "RUSSIAN", "POLISH", "KOREAN", "TAIWANESE", "JAPANESE", "CHINESE", "THAI", "LEET", "CZECH" };
+            for (int i = 0; i < languages.Length; i++) // Flag of language i is 1 << i
+            {
+                Assert.Contains("Successfully created : " + languages[i] + "_german.lng\n", output);
+                input[23] = (byte)((1 << i) >> 8);
+                input[24] = (byte)(1 << i);
+                Assert.Equal(input, Written(dir, languages[i] + "_german.lng"));
+            }
         }
 
         [Fact]
